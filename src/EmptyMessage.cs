@@ -1,0 +1,15 @@
+using UnityEngine;
+using XNode;
+using BigOS.Localization.DialogueSystem;
+
+// === MESSSAGES ===
+
+[Node.NodeTint(153, 204, 255)]
+public class EmptyMessage : DialogueIDNode, ISerializationCallbackReceiver
+{
+    /// <summary>
+    /// Both serialization callbacks are empty, so serialization is unchanged.
+    /// </summary>
+    public void OnBeforeSerialize() { }
+    public void OnAfterDeserialize() { }
+}

@@ -1,0 +1,13 @@
+using System;
+using DraneVio.Localization.DialogueSystem;
+using UnityEngine;
+using UnityEngine.Assertions;
+
+/// <summary>
+/// Identifies a translation service by name.
+/// </summary>
+[Serializable]
+public enum TranslationEngine
+{
+    yandex, google
+};
