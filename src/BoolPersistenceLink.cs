@@ -18,8 +18,8 @@ public class BoolPersistenceLink : MonoBehaviour
     [Header("Runtime")]
     [SerializeField] PersBool theBool;
 
-    [Inject.Single] VocabularyCore _vocabularyCore { get; }
-    [Inject.Single] LocalizationReporterHolder _holder { get; }
+    [Inject.Single] VocabularyCore _vocabularyCore => RuntimeHelpers.Singleton<VocabularyCore>.GetInstance();
+    [Inject.Single] LocalizationReporterHolder _holder => RuntimeHelpers.Singleton<LocalizationReporterHolder>.GetInstance();
 
     void Start()
     {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using BigOS.SaveSystem;
-using BigOS.Utils;
 using DialogueSystem = BigOS.Localization.DialogueSystem;
 
 /// <summary>

@@ -7,6 +7,9 @@ using BigOS.Localization.DialogueSystem;
 [Node.NodeTint(153, 204, 255)]
 public class EmptyMessage : DialogueIDNode, ISerializationCallbackReceiver
 {
+    [Input] public Empty enter;
+    [Output] public Empty exit;
+
     /// <summary>
     /// Both serialization callbacks are empty, so serialization is unchanged.
     /// </summary>

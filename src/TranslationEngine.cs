@@ -1,7 +1,6 @@
 using System;
 using DraneVio.Localization.DialogueSystem;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Identifies a translation service by name.

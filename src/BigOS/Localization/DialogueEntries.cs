@@ -34,12 +34,12 @@ namespace BigOS.Localization
     public class DialogueEntry
     {
         public uint id;
-        public string autoTranslation;
-        public string humanTranslation;
-        public string fixedTranslation;
-        public string directions;
-        public string logData;
-        public string translatedFrom;
+        public string autoTranslation = "";
+        public string humanTranslation = "";
+        public string fixedTranslation = "";
+        public string directions = "";
+        public string logData = "";
+        public string translatedFrom = "";
 
         public void SetAutoTranslation(string content, string translatedFrom, string logData)
         {

@@ -20,7 +20,7 @@ namespace BigOS.Localization
         public List<BoolPersistenceLink> boolPersistenceLinks;
         public List<ImageBasedOnCurrentLanguage> imagesBasedOnCurrentLanguage;
 
-        [Inject.Single] public LocalizationCore localizationCore { get; }
+        [Inject.Single] public LocalizationCore localizationCore => RuntimeHelpers.Singleton<LocalizationCore>.GetInstance();
 
         private int deltaLanguage = 0;
 

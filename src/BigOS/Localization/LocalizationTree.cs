@@ -38,7 +38,7 @@ namespace BigOS.Localization
         [SerializeField] bool enableOnlyCategoriesEnumGen = false;
 
         [Inject.Single] AutoTranslationManager AutoTranslationManager { get; }
-        [Inject.Single] GoogleFairyCore googleFairyCore { get; }
+        [Inject.Single] GoogleFairyCore googleFairyCore => RuntimeHelpers.Singleton<GoogleFairyCore>.GetInstance();
         [Inject.Single] LocalizationCore LocalizationCore { get; }
 
         [Header("TranslationEngine")]

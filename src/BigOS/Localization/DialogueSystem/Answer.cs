@@ -1,4 +1,3 @@
-using BigOS.Localization.LocalCache;
 using UnityEngine;
 using XNode;
 
@@ -8,11 +7,11 @@ namespace BigOS.Localization.DialogueSystem
     public class Answer : DialogueSummaryIDNode, ISerializationCallbackReceiver
     {
       
-        public Empty enter; 
+        [Input] public Empty enter; 
         [TextArea(2, 2)]
         public string content;
         [HideInInspector] public bool contentRepeated;
-        public Empty exit;
+        [Output] public Empty exit;
         
         
         

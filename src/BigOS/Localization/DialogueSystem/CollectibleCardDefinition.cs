@@ -1,7 +1,5 @@
 using XNode;
 using UnityEngine;
-using BigOS.Localization.LocalCache;
-using valvotor.bigos.savesystem;
 
 namespace BigOS.Localization.DialogueSystem
 {
@@ -17,7 +15,7 @@ namespace BigOS.Localization.DialogueSystem
         public string content;
         [TextArea(4, 4)]
         public string flavorText;
-        public Empty enter;
+        [Input] public Empty enter;
 
         [HideInInspector] public uint secondID;
         [HideInInspector] public uint thirdID;

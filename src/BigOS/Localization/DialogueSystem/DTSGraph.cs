@@ -1,17 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BigOS.Localization.LocalCache;
-using BigOS.Localization.PDF;
-using I2.Loc;
 using Newtonsoft.Json;
-using valvotor.bigos.savesystem;
-using ToggleableSquare;
 using UnityEngine;
 using XNode;
 using Random = UnityEngine.Random;
 using Object = UnityEngine.Object;
-using SaveSystem;
 
 
 namespace BigOS.Localization.DialogueSystem

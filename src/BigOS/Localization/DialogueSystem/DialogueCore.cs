@@ -20,7 +20,7 @@ namespace BigOS.Localization.DialogueSystem
         public DTSGraphCollector _graphCollector;
 
         [Inject.Single]
-        public DialogueIDsSystem dialogueIDsSystem { get; }
+        public DialogueIDsSystem dialogueIDsSystem => RuntimeHelpers.Singleton<DialogueIDsSystem>.GetInstance();
 
         /// <summary>
         /// Reads and writes go through the collector, so a null _graphCollector throws on first
@@ -77,7 +77,7 @@ namespace BigOS.Localization.DialogueSystem
             {
                 foreach (var graph in dtsGraphs)
                 {
-                    if (graph.graphType == EDialogueGraphTypeTMP.Dialogue)
+                    if (graph.graphType == DTSGraph.GraphType.Dialogue)
                         onlyDialogues.Add(graph);
                 }
             }

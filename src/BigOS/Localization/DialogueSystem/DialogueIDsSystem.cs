@@ -26,7 +26,7 @@ namespace BigOS.Localization.DialogueSystem
 
         public DialogueSource source;
 
-        [Inject.Single] public GoogleFairyCore googleFairyCore { get; }
+        [Inject.Single] public GoogleFairyCore googleFairyCore => RuntimeHelpers.Singleton<GoogleFairyCore>.GetInstance();
 
         public string tableName;
         public string bestTranslationTableName;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem {
+namespace BigOS.Localization.DialogueSystem {
     /// <summary>
     /// Holds a list of dialogue graphs in one asset created from the editor menu.
     /// </summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 
 using XNode;
 
-namespace DraneVio.Localization.DialogueSystem {
+namespace BigOS.Localization.DialogueSystem {
     /// <summary>
     /// Base for every node in a dialogue graph. Walking helpers follow the ports named "enter" and
     /// "exit", so subclasses that take part in walks declare fields with those names.
@@ -100,6 +100,10 @@ namespace DraneVio.Localization.DialogueSystem {
             }
             Debug.Log("Getting answers from node " + this.name + ". Got " + result.Count.ToString());
             return result;
+        }
+
+        public virtual void JustMadeADuplicate()
+        {
         }
 
         // metadata stuff 

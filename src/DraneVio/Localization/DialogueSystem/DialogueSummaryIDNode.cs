@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem {
+namespace BigOS.Localization.DialogueSystem {
     /// <summary>
     /// A node with its own translation ID. Subclasses can carry up to three localized entries, each
     /// with a separate ID.

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using XNode;
 
-namespace DraneVio.Localization.DialogueSystem
+namespace BigOS.Localization.DialogueSystem
 {
     [NodeTint(59, 6, 145), NodeWidth(300)]
     public class GlobalGatherer : DialogueNode

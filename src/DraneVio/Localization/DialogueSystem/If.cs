@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using XNode;
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem
+namespace BigOS.Localization.DialogueSystem
 {
     /// <summary>
     /// Base for branch nodes. Subclasses override IsConditionMet to pick which exit is followed.
@@ -10,11 +10,11 @@ namespace DraneVio.Localization.DialogueSystem
     [NodeTint(42, 163, 139)]
     public class If : DialogueNode, ISerializationCallbackReceiver
     {
-        public Empty enter;
+        [Input] public Empty enter;
 
 
-        public Empty exitTrue;
-        public Empty exitFalse;
+        [Output] public Empty exitTrue;
+        [Output] public Empty exitFalse;
 
         public override DialogueNode GetNextDialogueNode()
         {

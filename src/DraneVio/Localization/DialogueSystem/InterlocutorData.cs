@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem {
+namespace BigOS.Localization.DialogueSystem {
     /// <summary>
     /// A character entry. Its name is the localized content, and gender and prompt go to
     /// translators as context.

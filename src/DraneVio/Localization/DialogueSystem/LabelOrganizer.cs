@@ -1,7 +1,7 @@
 using UnityEngine;
 using XNode;
 
-namespace DraneVio.Localization.DialogueSystem {
+namespace BigOS.Localization.DialogueSystem {
     /// <summary>
     /// Has no ports or data of its own. It only marks a layout area in the editor.
     /// </summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using XNode;
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem
+namespace BigOS.Localization.DialogueSystem
 {
     [NodeTint(38, 38, 38)]
     public class Message : DialogueIDNode, ISerializationCallbackReceiver
@@ -26,8 +26,8 @@ namespace DraneVio.Localization.DialogueSystem
         [HideInInspector]
         public bool contentRepeated;
 
-        public Empty enter;
-        public Empty exit;
+        [Input] public Empty enter;
+        [Output] public Empty exit;
 
 
         public void OnBeforeSerialize()

@@ -3,7 +3,7 @@ using System.Linq;
 using XNode;
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem {
+namespace BigOS.Localization.DialogueSystem {
     [NodeTint(45, 45, 45)]
     [NodeWidth(400)]
     public class MonoMessage : DialogueSummaryIDNode, ISerializationCallbackReceiver
@@ -61,8 +61,8 @@ namespace DraneVio.Localization.DialogueSystem {
         public bool grammarError;
         [HideInInspector]
         public string errorNotes;
-        public Empty enter;
-        public Empty exit;
+        [Input] public Empty enter;
+        [Output] public Empty exit;
 
         DTSGraph interlocutorsGraph;
         DTSGraph directionsGraph;

@@ -1,7 +1,7 @@
 using XNode;
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem
+namespace BigOS.Localization.DialogueSystem
 {
     /// <summary>
     /// Refers to a MonoMessage elsewhere through its six-character signature.
@@ -11,8 +11,8 @@ namespace DraneVio.Localization.DialogueSystem
     {
         public string signature;
 
-        public Empty enter;
-        public Empty exit;
+        [Input] public Empty enter;
+        [Output] public Empty exit;
 
         DialogueCore dialogueCore;
         public MonoMessage GetMonoMessage() {

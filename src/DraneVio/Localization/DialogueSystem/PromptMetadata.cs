@@ -1,7 +1,7 @@
 using XNode;
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem
+namespace BigOS.Localization.DialogueSystem
 {
     [NodeTint(136, 252, 3)]
     [NodeWidth(400)]

@@ -1,7 +1,7 @@
 using XNode;
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem {
+namespace BigOS.Localization.DialogueSystem {
     /// <summary>
     /// A large free-text note with an exit port only, so it can lead into a chain but not be
     /// entered.
@@ -13,7 +13,7 @@ namespace DraneVio.Localization.DialogueSystem {
         [TextArea(25, 25)]
         public string siliconText;
 
-        public Empty exit;
+        [Output] public Empty exit;
 
         const string interlocutorsAddress = "Assets/Config/Dialogues/_InterlocutorsData.asset";
     }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem {
+namespace BigOS.Localization.DialogueSystem {
     /// <summary>
     /// The description is the main entry and the skill name the second, each with its own ID.
     /// </summary>
@@ -22,8 +22,8 @@ namespace DraneVio.Localization.DialogueSystem {
         public int requirement;
         public int maxLevel;
 
-        public Empty enter;
-        public Empty exit;
+        [Input] public Empty enter;
+        [Output] public Empty exit;
 
         public override bool DoubleLocEntry()
         {

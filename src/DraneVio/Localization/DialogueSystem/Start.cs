@@ -2,7 +2,7 @@ using XNode;
 using System;
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem
+namespace BigOS.Localization.DialogueSystem
 {
     /// <summary>
     /// Entry point of a dialogue graph. It has only an exit.
@@ -10,7 +10,7 @@ namespace DraneVio.Localization.DialogueSystem
     [NodeTint(0, 200, 133)]
     public class Start : DialogueNode, ISerializationCallbackReceiver
     {
-        public Empty exit;
+        [Output] public Empty exit;
         public Action onStateChange;
 
 

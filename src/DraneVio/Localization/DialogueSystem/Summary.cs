@@ -1,7 +1,7 @@
 using UnityEngine;
 using XNode;
 
-namespace DraneVio.Localization.DialogueSystem {
+namespace BigOS.Localization.DialogueSystem {
     [NodeTint(212, 132, 0), NodeWidth(340)]
     public class Summary : DialogueSummaryIDNode, ISerializationCallbackReceiver
     {

@@ -2,7 +2,7 @@ using XNode;
 using UnityEngine;
 
 
-namespace DraneVio.Localization.DialogueSystem {
+namespace BigOS.Localization.DialogueSystem {
     /// <summary>
     /// Linked to a TeleportOut through a matching teleportId, not through a port link.
     /// </summary>
@@ -10,7 +10,7 @@ namespace DraneVio.Localization.DialogueSystem {
     public class TeleportIn : DialogueNode
     {
 
-        public Empty enter;
+        [Input] public Empty enter;
         public int teleportId;
 
     }

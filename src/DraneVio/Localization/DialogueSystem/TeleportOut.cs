@@ -1,7 +1,7 @@
 using XNode;
 using UnityEngine;
 
-namespace DraneVio.Localization.DialogueSystem
+namespace BigOS.Localization.DialogueSystem
 {
     /// <summary>
     /// Derives from Node, not DialogueNode, so the walking helpers cannot be called on it.
@@ -11,6 +11,6 @@ namespace DraneVio.Localization.DialogueSystem
     {
         public int teleportId;
 
-        public Empty enter;
+        [Input] public Empty enter;
     }
 }

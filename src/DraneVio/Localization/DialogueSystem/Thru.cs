@@ -2,7 +2,7 @@ using XNode;
 using UnityEngine;
 
 
-namespace DraneVio.Localization.DialogueSystem
+namespace BigOS.Localization.DialogueSystem
 {
     /// <summary>
     /// A pass-through step. Walks run PerformTask on it and continue to its exit target.
@@ -10,8 +10,8 @@ namespace DraneVio.Localization.DialogueSystem
     [NodeTint(51, 78, 109)]
     public class Thru : DialogueNode
     {
-        public Empty enter;
-        public Empty exit;
+        [Input] public Empty enter;
+        [Output] public Empty exit;
 
         public override DialogueNode GetNextDialogueNode() {
             return base.GetNextDialogueNode();
