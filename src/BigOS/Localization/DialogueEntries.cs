@@ -95,9 +95,21 @@ namespace BigOS.Localization
                 }
             }
         }
+        /// <summary>
+        /// The run of which DryRun is the dry run: line i of fixedLines, cleaned, becomes the auto
+        /// translation of entry startParse + i.
+        /// </summary>
         [ContextMenu("SetData")]
         public void PasteData()
         {
+            string[] parsedLines = fixedLines.Split("\n");
+            for (int i = 0; i < parseLenght; i++)
+            {
+                if (i + startParse < translatedEntries.Count)
+                {
+                    translatedEntries[i + startParse].autoTranslation = RemoveQuotesAndCarriageReturn(parsedLines[i]);
+                }
+            }
         }
 
         // text cleaning process
@@ -105,6 +117,26 @@ namespace BigOS.Localization
         static string RemoveQuotesAndCarriageReturn(string input)
         {
             return input.Trim('"', '\'', '\r', ' ');
+        }
+
+        /// <summary>
+        /// The number of letters to change, add or remove to turn one text into the other.
+        /// </summary>
+        static int CountDifferentLetters(string a, string b)
+        {
+            var previous = new int[b.Length + 1];
+            var current = new int[b.Length + 1];
+            for (int j = 0; j <= b.Length; j++) previous[j] = j;
+            for (int i = 1; i <= a.Length; i++)
+            {
+                current[0] = i;
+                for (int j = 1; j <= b.Length; j++)
+                {
+                    current[j] = Math.Min(Math.Min(previous[j] + 1, current[j - 1] + 1), previous[j - 1] + (a[i - 1] == b[j - 1] ? 0 : 1));
+                }
+                (previous, current) = (current, previous);
+            }
+            return previous[b.Length];
         }
 
         /// <summary>
@@ -140,17 +172,17 @@ namespace BigOS.Localization
                             + translatedEntries[i + startParse].autoTranslation + "\n     ---to:\n"
                             + parsedLines[i]);
                         fixedEntries++;
-                        // These tallies count CompareOrdinal results of exactly 1, 2 or 3. That
-                        // value is an ordinal difference, not a count of differing letters.
-                        if (string.CompareOrdinal(translatedEntries[i + startParse].autoTranslation, parsedLines[i]) == 1)
+                        // These tallies count lines that differ by exactly 1, 2 or 3 letters.
+                        var lettersOff = CountDifferentLetters(translatedEntries[i + startParse].autoTranslation, parsedLines[i]);
+                        if (lettersOff == 1)
                         {
                             oneLetterOff++;
                         }
-                        if (string.CompareOrdinal(translatedEntries[i + startParse].autoTranslation, parsedLines[i]) == 2)
+                        if (lettersOff == 2)
                         {
                             twoLettersOff++;
                         }
-                        if (string.CompareOrdinal(translatedEntries[i + startParse].autoTranslation, parsedLines[i]) == 3)
+                        if (lettersOff == 3)
                         {
                             threeLettersOff++;
                         }

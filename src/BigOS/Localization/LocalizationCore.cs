@@ -52,7 +52,11 @@ namespace BigOS.Localization
 
         void Update()
         {
-
+            if (deltaLanguage != SelectedLanguage)
+            {
+                deltaLanguage = SelectedLanguage;
+                performedAfterLanguageChange.Invoke();
+            }
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace BigOS.Localization
             imagesBasedOnCurrentLanguage.Add(imageBased);
 
             // Walks backwards so RemoveAt does not shift items that are still to be visited.
-            for (int i = imagesBasedOnCurrentLanguage.Count - 1; i > 0; i--)
+            for (int i = imagesBasedOnCurrentLanguage.Count - 1; i >= 0; i--)
             {
                 if (imagesBasedOnCurrentLanguage[i] == null)
                 {
@@ -68,7 +68,7 @@ namespace BigOS.Localization
 
             reporters.TrimExcess();
 
-            for (int i = reporters.Count - 1; i > 0; i--)
+            for (int i = reporters.Count - 1; i >= 0; i--)
             {
                 if (reporters[i] == null)
                 {
@@ -89,7 +89,7 @@ namespace BigOS.Localization
 
             boolPersistenceLinks.TrimExcess();
 
-            for (int i = boolPersistenceLinks.Count - 1; i > 0; i--)
+            for (int i = boolPersistenceLinks.Count - 1; i >= 0; i--)
             {
                 if (boolPersistenceLinks[i] == null)
                 {
@@ -113,7 +113,11 @@ namespace BigOS.Localization
 
         private void Update()
         {
-          
+            if (deltaLanguage != localizationCore.SelectedLanguage)
+            {
+                deltaLanguage = localizationCore.SelectedLanguage;
+                SwitchLanguageInAllUI();
+            }
         }
 
 

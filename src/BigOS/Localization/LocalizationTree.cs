@@ -122,20 +122,21 @@ namespace BigOS.Localization
                                     if (item.categories == null) Debug.LogError(2);
                                     if (categiryNr >= item.categories.Count) Debug.LogError($"dddd {categiryNr} / {item.categories.Count} name {(item).name}");
                                     if (item.categories[categiryNr].currentEntries == null) Debug.LogError($"dddd-- {categiryNr}");
-                                    // Resetting entryNr also affects the branches that follow,
-                                    // because it is the shared parameter.
+                                    // A branch too short for entryNr falls back to its entry 0;
+                                    // the branches that follow still read entryNr.
+                                    int branchEntryNr = entryNr;
                                     if (entryNr >= item.categories[categiryNr].currentEntries.Count)
                                     {
-                                        entryNr = 0;
+                                        branchEntryNr = 0;
                                     }
 
-                                    if (item == null || item.categories == null || categiryNr >= item.categories.Count || entryNr >= item.categories[categiryNr].currentEntries.Count)
+                                    if (item == null || item.categories == null || categiryNr >= item.categories.Count || branchEntryNr >= item.categories[categiryNr].currentEntries.Count)
                                     {
-                                        Debug.LogError($" could not find localization entry for all languages in category: {categiryNr} / {item.categories.Count} {entryNr} / {item.categories[categiryNr].currentEntries.Count} in language {item.name}");
+                                        Debug.LogError($" could not find localization entry for all languages in category: {categiryNr} / {item.categories.Count} {branchEntryNr} / {item.categories[categiryNr].currentEntries.Count} in language {item.name}");
                                         continue;
                                     }
 
-                                    wrapper.currentEntry = item.categories[categiryNr].currentEntries[entryNr];
+                                    wrapper.currentEntry = item.categories[categiryNr].currentEntries[branchEntryNr];
 
                                     data.Add(wrapper);
                                 }

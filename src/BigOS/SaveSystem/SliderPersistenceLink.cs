@@ -64,9 +64,8 @@ namespace BigOS.SaveSystem
             }
             if (displayType == DisplayType.Quality)
             {
-                // Quality labels are read from the stored value, which is still the value from
-                // before this change until the last line runs.
-                var intQuality = LocalQualitySettings.ConvertFloatQualityToIntQuality(storageManagerLink.value);
+                // Quality labels are read from the slider, so they show this change.
+                var intQuality = LocalQualitySettings.ConvertFloatQualityToIntQuality(slider.value);
                 // Any quality outside 0 to 3 leaves this placeholder on screen.
                 var textAssigned = "XXX";
                 if (intQuality == 0)

@@ -55,9 +55,18 @@ namespace BigOS.Localization.DialogueSystem
             return true;
         }
 
+        protected override void Init()
+        {
+            base.Init();
+            if (secondID == 0) secondID = DialogueIDsSystem.GenerateID();
+            if (thirdID == 0) thirdID = DialogueIDsSystem.GenerateID();
+        }
+
         public override void JustMadeADuplicate()
         {
-          
+            base.JustMadeADuplicate();
+            secondID = DialogueIDsSystem.GenerateID();
+            thirdID = DialogueIDsSystem.GenerateID();
         }
 
         public override string GetSecondEntry()

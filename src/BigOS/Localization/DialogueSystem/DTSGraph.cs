@@ -324,7 +324,8 @@ namespace BigOS.Localization.DialogueSystem
 
         public string GetSolvedPromptOfJustTheDialogue(int lang)
         {
-            // Assumes an earlier walk created _connectedNodes and that a Start exists.
+            // Assumes that a Start exists.
+            if (_connectedNodes == null) _connectedNodes = new List<ConnectedNode>();
             _connectedNodes.Clear();
             MarchDialogueTree(GetAllNodesOfType<Start>()[0].GetOutputPort("exit"), 0);
             ProducePaths(_connectedNodes[0]);

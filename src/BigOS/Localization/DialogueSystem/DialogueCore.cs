@@ -203,7 +203,7 @@ namespace BigOS.Localization.DialogueSystem
             List<string> InterlocutorsPhrases = new List<string>();
             List<InterlocutorData> tmpInterlocutors = interlocutorsGraph.GetAllNodesOfType<InterlocutorData>();
             // Returns null, not an empty list, when the graph has no speakers.
-            if (tmpInterlocutors.Count == 0) return null;
+            if (tmpInterlocutors == null || tmpInterlocutors.Count == 0) return null;
             for (int i = 0; i < tmpInterlocutors.Count; i++)
             {
                 // If no node has index i, FirstOrDefault gives null and the next line throws;
@@ -219,8 +219,14 @@ namespace BigOS.Localization.DialogueSystem
             DTSGraphs = null;  
         }
 
+        /// <summary>
+        /// Rebuilds the id registry and the dialogue source from the collector's graphs.
+        /// </summary>
         public void GenerateDialoguesFromGraph()
         {
+            dialogueIDsSystem.RecreateIDsDictionary(true, dtsGraphs);
+            dialogueIDsSystem.ClearDialogueSource();
+            dialogueIDsSystem.RecreateDialogueSource(true, dtsGraphs, startNodes);
         }
 
         public void ImportDataFromSpreadsheet(bool runtime)

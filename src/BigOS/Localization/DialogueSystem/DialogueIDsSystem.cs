@@ -99,8 +99,8 @@ namespace BigOS.Localization.DialogueSystem
 
 
         /// <summary>
-        /// Falls back to the source entry's content when there are no translated directions. Throws
-        /// if the id is missing from the source.
+        /// Falls back to the source entry's directions when there are no translated directions.
+        /// Throws if the id is missing from the source.
         /// </summary>
         public string GetTranslatedDirectionsByIdAndLanguage(uint id, int language)
         {
@@ -109,7 +109,7 @@ namespace BigOS.Localization.DialogueSystem
                 return dialogueLanguageCollection[language].translatedEntries.Where(x => x.id == id).SingleOrDefault().directions.ToString();
             }
 
-            return source.sourceEntries.Where(x => x.id == id).SingleOrDefault().content;
+            return source.sourceEntries.Where(x => x.id == id).SingleOrDefault().directions;
         }
 
 

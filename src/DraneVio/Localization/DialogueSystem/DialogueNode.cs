@@ -48,13 +48,14 @@ namespace BigOS.Localization.DialogueSystem {
             foreach (NodePort node in connectionsExit)
             {
                 ProcessPotentialThroughNode(node.node as DialogueNode);
-                // Thru and If nodes are expanded into the nodes behind them, and then added
-                // themselves by the next block.
+                // Thru and If nodes are expanded into the nodes behind them, in place of
+                // themselves.
                 if (node.node is Thru || node.node is If)
                 {
                     // treat this parsing specific classes
                     nodes.AddRange((node.node as DialogueNode).GetDialogueNodesOut(actuallyGetTheInNodes));
                 }
+                else
                 {
                     nodes.Add(node.node as DialogueNode);
                 }

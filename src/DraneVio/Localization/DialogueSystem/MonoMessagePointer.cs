@@ -17,11 +17,10 @@ namespace BigOS.Localization.DialogueSystem
         DialogueCore dialogueCore;
         public MonoMessage GetMonoMessage() {
             if (!dialogueCore) dialogueCore = GameObject.FindObjectOfType<DialogueCore>();
-            // Other lengths skip the lookup. The lookup result is not returned, so this method
-            // always gives null.
+            // Other lengths skip the lookup and give null.
             if(signature.Length == 6)
             {
-                dialogueCore.GetMonoMessage(signature);
+                return dialogueCore.GetMonoMessage(signature);
             }
 
             return null;
