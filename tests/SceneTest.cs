@@ -30,7 +30,7 @@ public abstract class SceneTest : IDisposable
         Application.logMessageReceived += OnLog;
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Application.logMessageReceived -= OnLog;
         StandIn.Reset();
