@@ -119,7 +119,7 @@ public static class SheetsWebApp
                 break;
         }
 
-        File.WriteAllText(dataFile, JsonConvert.SerializeObject(data, Formatting.Indented));
+        if (!query.StartsWith("Get")) File.WriteAllText(dataFile, JsonConvert.SerializeObject(data, Formatting.Indented));
         return JsonConvert.SerializeObject(new { QueryType = answerType, objType = tableName, payload, value });
     }
 
