@@ -308,6 +308,10 @@ public class DialogueToolsTests : SceneTest
         answer.LoadInterlocutors();
         Assert.Equal(new[] { "Ada", "Bob" }, MonoMessage.TMPList);
         Assert.Equal(new[] { "NONE", "whispering" }, MonoMessage.directionList);
+        Dialogue.directionsGraph = ScriptableObject.CreateInstance<DTSGraph>();
+        Meeting(out _, out var unlabelled);
+        Assert.Equal("quietly", unlabelled.GetDirectionsMetadata());
+        Assert.Equal(new[] { "NONE" }, MonoMessage.directionList);
         Assert.Equal("Female, calm pilot", speakers[1].GetEmoteMetadata());
         Assert.Equal("Dialogue: Characters. Summary", speakers[1].GenerateMetadata());
         Cards(out var card);

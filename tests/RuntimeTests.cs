@@ -280,6 +280,7 @@ public class RuntimeTests : SceneTest
         Assert.Same(yes, fork.GetNextDialogueNodeDeterministic(true));
         Assert.Equal(new DialogueNode[] { second }, first.GetDialogueNodesOut());
         Assert.Equal(new DialogueNode[] { first }, second.GetDialogueNodesOut(true));
+        Assert.Equal(new DialogueNode[] { yes, no }, second.GetDialogueNodesOut());
         Assert.Equal(answers, no.GetAllAnswers());
         Assert.Same(start, first.GetPreviousDialogueNode());
         Assert.Null(graph.AddNode<MonoMessage>().GetPreviousDialogueNode());

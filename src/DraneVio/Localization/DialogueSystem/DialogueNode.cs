@@ -41,10 +41,12 @@ namespace BigOS.Localization.DialogueSystem {
         /// </summary>
         public List<DialogueNode> GetDialogueNodesOut(bool actuallyGetTheInNodes = false)
         {
-            NodePort myOnlyPort = actuallyGetTheInNodes ? GetInputPort("enter") : GetOutputPort("exit");
+            NodePort myOnlyPort = actuallyGetTheInNodes ? GetInputPort("enter") : GetOutputPort(this is If ? "exitTrue" : "exit");
             List<NodePort> connectionsExit = myOnlyPort.GetConnections();
+            // An If has no "exit": the nodes behind its exitFalse follow those behind its exitTrue.
+            if (!actuallyGetTheInNodes && this is If) connectionsExit.AddRange(GetOutputPort("exitFalse").GetConnections());
             List<DialogueNode> nodes = new List<DialogueNode>();
-            if (!myOnlyPort.IsConnected) return nodes;
+            if (connectionsExit.Count == 0) return nodes;
             foreach (NodePort node in connectionsExit)
             {
                 ProcessPotentialThroughNode(node.node as DialogueNode);

@@ -153,7 +153,7 @@ namespace BigOS.Localization.DialogueSystem {
                 // "NONE" takes index 0, so label nodes start at 1 in the order of their index
                 // field.
                 directionList.Add("NONE");
-                foreach (DialogueLabel id in directionsGraph.GetAllNodesOfType<DialogueLabel>().OrderBy(p=>p.index).ToList())
+                foreach (DialogueLabel id in (directionsGraph.GetAllNodesOfType<DialogueLabel>() ?? new List<DialogueLabel>()).OrderBy(p=>p.index).ToList())
                 {
                     directionList.Add(id.content);
                 }
