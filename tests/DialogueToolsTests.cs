@@ -80,11 +80,11 @@ public class DialogueToolsTests : SceneTest
         Assert.False(reply.contentRepeated);
         Assert.Contains("IDsDictionary key error", logs);
 
-        // Rebuilt from the graphs, the registry keeps the six-letter contents, read as signatures.
-        graph.AddNode<MonoMessage>().content = "qqqqww";
+        // Rebuilt from the graphs, the registry holds every node's id; a repeated id is logged once.
+        graph.AddNode<MonoMessage>().id = hello.id;
         Dialogue.DebugIDsDictionary();
-        Assert.Contains("IDsDictionary count:1", logs);
-        Assert.Contains("[ID:53] qqqqww", logs);
+        Assert.Equal(new[] { hello.id, answer.id, copy.id, reply.id, stray.id }, DialogueIDsSystem.IDsDictionary.Keys);
+        Assert.Contains("This is a repeat: graph Meeting node: " + hello.GetIDS(), logs);
         Ids.ClearIDsDictionary();
         Assert.Empty(DialogueIDsSystem.IDsDictionary);
     }
@@ -95,6 +95,7 @@ public class DialogueToolsTests : SceneTest
         LoadCores();
         var graph = Meeting(out hello, out answer);
         var empty = graph.AddNode<MonoMessage>();
+        Connect(answer, hello);
         Dialogue.dtsGraphs.Add(graph);
         Dialogue.dtsGraphs.Add(Cards(out var card));
         cores.SetActive(true);
@@ -177,6 +178,7 @@ public class DialogueToolsTests : SceneTest
         pointer.signature = answer.GetIDS();
         Dialogue.dtsGraphs.Add(meeting);
         Dialogue.dtsGraphs.Add(cards);
+        Assert.Null(pointer.GetMonoMessage());
         cores.SetActive(true);
 
         Assert.Equal(new[] { meeting }, Dialogue.GetDialoguesWithSpecificInterlocutor(1));
@@ -207,7 +209,7 @@ public class DialogueToolsTests : SceneTest
         reply.content = "Yes";
         var gatherer = meeting.AddNode<GlobalGatherer>();
         gatherer._gatheringType = GlobalGatherer.GatheringType.custom;
-        gatherer.signatures = hello.GetIDS() + " greeting\n" + answer.GetIDS();
+        gatherer.signatures = hello.GetIDS() + " greeting\n\n" + answer.GetIDS() + "\n";
         var entry = new DialogueEntry { id = hello.id, humanTranslation = "Cześć" };
         Polish.translatedEntries.Add(entry);
         Dialogue.dtsGraphs.Add(meeting);
@@ -268,6 +270,17 @@ public class DialogueToolsTests : SceneTest
         Assert.Equal(new[] { where, left, null, right }, graph.GatherMonoMessagesForDiagnostics());
         graph.ReturnAllPossibleDialoguePathsDebug();
         Assert.Contains("Please translate the dialogue characters names in this way: Ada as Adaek. Bob as Bobek. Dialogue context: Two roads\n\n" + lines, logs);
+
+        // An If with its true branch unlinked, and an answer that leads back to the first line.
+        var loop = Meeting(out var greeting, out var reply);
+        var ending = loop.AddNode<If>();
+        var bye = loop.AddNode<MonoMessage>();
+        var back = loop.AddNode<Answer>();
+        Connect(reply, ending);
+        Connect(ending, bye, "exitFalse");
+        Connect(greeting, back);
+        Connect(back, greeting);
+        Assert.Equal(new DialogueNode[] { greeting, reply, bye }, loop.GetAllDialoguePaths().Single().Nodes.Select(p => p.Node));
     }
 
     [Fact]
@@ -300,7 +313,8 @@ public class DialogueToolsTests : SceneTest
         Assert.Equal("Bob", answer.GetInterlocutorMetadata());
         Assert.Equal("Sad", answer.GetEmoteMetadata());
         Assert.Equal("whispering", answer.GetDirectionsMetadata());
-        Assert.Equal(2 * "Hi, Ada.".GetHashCode(), answer.GetQAHash());
+        Assert.Equal(6 * "Hi, Ada.".GetHashCode(), answer.GetQAHash());
+        Assert.Equal(2 * "Hello, Bob.".GetHashCode(), hello.GetQAHash());
         Assert.Equal(new[] { 1f, 0f }, answer.GetColorList().Select(p => p.r));
         answer.directions = 0;
         Assert.Equal("quietly", answer.GetDirectionsMetadata());

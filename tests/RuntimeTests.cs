@@ -272,12 +272,15 @@ public class RuntimeTests : SceneTest
         Connect(no, answers[1]);
         Connect(no, answerThru);
         Connect(answerThru, answers[2]);
+        Connect(no, graph.AddNode<Thru>());
+        Connect(yes, graph.AddNode<TeleportOut>());
 
         Assert.Same(second, first.GetNextDialogueNode());
         Assert.Equal(1, thru.done);
         Assert.Same(fork, second.GetNextDialogueNode());
         Assert.Same(no, fork.GetNextDialogueNode());
         Assert.Same(yes, fork.GetNextDialogueNodeDeterministic(true));
+        Assert.Null(yes.GetNextDialogueNode());
         Assert.Equal(new DialogueNode[] { second }, first.GetDialogueNodesOut());
         Assert.Equal(new DialogueNode[] { first }, second.GetDialogueNodesOut(true));
         Assert.Equal(new DialogueNode[] { yes, no }, second.GetDialogueNodesOut());

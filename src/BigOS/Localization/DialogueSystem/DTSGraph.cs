@@ -384,6 +384,9 @@ namespace BigOS.Localization.DialogueSystem
                 else if (connection.node is MonoMessage || connection.node is Message || connection.node is Answer ||
                          connection.node is SkillDefinition)
                 {
+                    // A node already recorded is not walked again, so a line that leads back to an
+                    // earlier one ends the walk there.
+                    if (_connectedNodes.Any(p => p.Node == connection.node)) continue;
                     var currentNode = new ConnectedNode();
                     currentNode.Node = connection.node as DialogueNode;
                     var outputPort = connection.node.GetOutputPort("exit");
@@ -400,11 +403,13 @@ namespace BigOS.Localization.DialogueSystem
                             }
                             else if (outConnection.node is If)
                             {
-                                // Only the first connection of each If branch is kept.
-                                currentNode.OutNodes.Add(outConnection.node.GetOutputPort("exitTrue").GetConnections()[0]
-                                    .node as DialogueSummaryIDNode);
-                                currentNode.OutNodes.Add(outConnection.node.GetOutputPort("exitFalse").GetConnections()[0]
-                                    .node as DialogueSummaryIDNode);
+                                // Only the first connection of each linked If branch is kept.
+                                if (outConnection.node.GetOutputPort("exitTrue").ConnectionCount > 0)
+                                    currentNode.OutNodes.Add(outConnection.node.GetOutputPort("exitTrue").GetConnections()[0]
+                                        .node as DialogueSummaryIDNode);
+                                if (outConnection.node.GetOutputPort("exitFalse").ConnectionCount > 0)
+                                    currentNode.OutNodes.Add(outConnection.node.GetOutputPort("exitFalse").GetConnections()[0]
+                                        .node as DialogueSummaryIDNode);
                             }
                             else
                             {

@@ -18,6 +18,7 @@ namespace BigOS.Localization.DialogueSystem
         public AvailableLanguages AvailableLanguages;
         public string dialoguesRoot = "Config/Dialogues";
         public DTSGraphCollector _graphCollector;
+        private HashSet<Node> walkedNodes = new HashSet<Node>();
 
         [Inject.Single]
         public DialogueIDsSystem dialogueIDsSystem => RuntimeHelpers.Singleton<DialogueIDsSystem>.GetInstance();
@@ -361,11 +362,12 @@ namespace BigOS.Localization.DialogueSystem
 
         /// <summary>
         /// Walks every branch, both exitTrue and exitFalse of If, registering each
-        /// DialogueSummaryIDNode in the ID dictionary and in the dialogue source. A cycle in the
-        /// graph would recurse without end, since visited nodes are not tracked.
+        /// DialogueSummaryIDNode in the ID dictionary and in the dialogue source. A node already
+        /// walked from this start is not walked again, so a cycle in the graph ends there.
         /// </summary>
         public void GetDataFromGraph(NodePort port, int level)
         {
+            if (level == 0) walkedNodes.Clear();
 
             //mały komentarz odnośnie portów:
             // exit jest general portem output - wszystkie nody mają out.exit, to nie wymaga uwagi
@@ -384,6 +386,7 @@ namespace BigOS.Localization.DialogueSystem
                 }
                 else if (connection.node is DialogueSummaryIDNode)
                 {
+                    if (!walkedNodes.Add(connection.node)) continue;
                     DialogueSummaryIDNode TrueNode = (connection.node as DialogueSummaryIDNode);
 
                     Debug.Log("[level: " + level + "] ID NODE: " + TrueNode.GetContent());

@@ -385,15 +385,15 @@ namespace BigOS.Localization.DialogueSystem
                 // stored date on the first run.
                 if (string.Compare(spreadsheetUpdateDate, source.lastUpdate) != 0)
                 {
-                    // The new date is saved before the import finishes. If the import fails, the
-                    // next check reports the data as up-to-date.
-                    source.lastUpdate = spreadsheetUpdateDate;
                     bool runtime = false;
                     // Tells the drive layer whether the request comes from play mode or from the
                     // editor.
                     if (Application.isPlaying)
                         runtime = true;
                     ImportFromSpreadsheet(runtime);
+                    // The new date is saved once the import is sent, so a request that fails leaves
+                    // the old date and the next check imports again.
+                    source.lastUpdate = spreadsheetUpdateDate;
 
                     Debug.Log("Dialogues has been updated");
 
@@ -665,8 +665,8 @@ namespace BigOS.Localization.DialogueSystem
         }
 
         /// <summary>
-        /// Rebuilds the static registry from all graphs. The registry is then replaced by a
-        /// filtered version.
+        /// Rebuilds the static registry from all graphs, then reports the entries whose content
+        /// is another entry's signature.
         /// </summary>
         public void RecreateIDsDictionary(bool debug, List<DTSGraph> graphsList)
         {
@@ -686,14 +686,13 @@ namespace BigOS.Localization.DialogueSystem
                         entry.id = node.GetID();
                         entry.content = node.GetContent();
 
-                        // The duplicate is logged, but Add on the next line still throws for the
-                        // same key, which stops the rebuild.
+                        // The duplicate is logged and the first node's entry is kept.
                         if (IDsDictionary.ContainsKey(node.GetID()))
                         {
                             Debug.LogError("This is a repeat: graph " + dialga.name + " node: " + IDHelper.ToSignature((nod as DialogueSummaryIDNode).GetID()));
                         }
 
-                        IDsDictionary.Add(node.GetID(), entry);
+                        IDsDictionary.TryAdd(node.GetID(), entry);
 
                         // The same one-character minimum as in the source list applies to second
                         // and third lines.
@@ -707,7 +706,7 @@ namespace BigOS.Localization.DialogueSystem
                             {
                                 Debug.LogError("This is a repeat: graph " + dialga.name + " node: " + IDHelper.ToSignature((nod as DialogueSummaryIDNode).GetSecondID()));
                             }
-                            IDsDictionary.Add(node.GetSecondID(), entry2);
+                            IDsDictionary.TryAdd(node.GetSecondID(), entry2);
 
                         }
                         if (node.TripleLocEntry() && node.GetThirdEntry().Length > 1)
@@ -721,7 +720,7 @@ namespace BigOS.Localization.DialogueSystem
                                 Debug.LogError("This is a repeat: graph " + dialga.name + " node: " + IDHelper.ToSignature((nod as DialogueSummaryIDNode).GetThirdID()));
                             }
 
-                            IDsDictionary.Add(node.GetThirdID(), entry3);
+                            IDsDictionary.TryAdd(node.GetThirdID(), entry3);
                         }
                     }
                 }
@@ -732,21 +731,18 @@ namespace BigOS.Localization.DialogueSystem
             List<string> alert = new List<string>();
             Dictionary<uint, DialLocEntry> correctIDsDictionary = new Dictionary<uint, DialLocEntry>();
 
-            // Only entries whose content is exactly 6 characters are kept. That content is read as
-            // a signature and decoded to an id. Entries of any other length are dropped.
+            // Every entry is kept under its own id. A content of exactly 6 characters is read as
+            // a signature and decoded to an id.
             foreach (var rt in IDsDictionary)
             {
+                correctIDsDictionary.Add(rt.Key, rt.Value);
                 if (rt.Value.content.Length == 6)
                 {
 
                     uint id = IDHelper.ToUint(rt.Value.content);
-                    // The decoded id is kept only when no existing key equals it. Otherwise the
-                    // entry is reported as a copy of the entry stored under that id.
-                    if (!IDsDictionary.ContainsKey(id))
-                    {
-                        correctIDsDictionary.Add(id, rt.Value);
-                    }
-                    else
+                    // When an existing key equals the decoded id, the entry is reported as a copy
+                    // of the entry stored under that id.
+                    if (IDsDictionary.ContainsKey(id))
                     {
                         DialLocEntry data = new DialLocEntry();
                         IDsDictionary.TryGetValue(id, out data);
@@ -756,8 +752,7 @@ namespace BigOS.Localization.DialogueSystem
                 }
             }
 
-            // Replaces the registry with the filtered dictionary. Ids discarded here can be handed
-            // out again by GenerateID.
+            // Replaces the registry with the checked dictionary, which holds every id in use.
             IDsDictionary = correctIDsDictionary;
 
             if (debug)

@@ -66,12 +66,12 @@ namespace BigOS.Localization.DialogueSystem {
         }
 
         /// <summary>
-        /// Subclasses of Thru also match the "is" check. The task runs once per call, with no guard
-        /// against repeats.
+        /// Subclasses of Thru also match the "is" check, and a missing node (null) is no Thru. The
+        /// task runs once per call, with no guard against repeats.
         /// </summary>
         public void ProcessPotentialThroughNode(DialogueNode potentialThroughNode)
         {
-            if (potentialThroughNode is Thru || potentialThroughNode.GetType().IsSubclassOf(typeof(Thru)))
+            if (potentialThroughNode is Thru || potentialThroughNode?.GetType().IsSubclassOf(typeof(Thru)) == true)
             {
                 Debug.Log("Performing Task: " + potentialThroughNode.name);
                 (potentialThroughNode as Thru).PerformTask();
@@ -82,9 +82,8 @@ namespace BigOS.Localization.DialogueSystem {
             List<Answer> result = new List<Answer>();
             NodePort myOnlyPort = GetOutputPort("exit");
             List<NodePort> connectionsExit = myOnlyPort.GetConnections();
-            // An unlinked exit gives null here, not an empty list. The recursive loop below then
-            // cannot iterate over it.
-            if (!myOnlyPort.IsConnected) return null;
+            // An unlinked exit gives an empty list, so the recursive loop below can iterate over it.
+            if (!myOnlyPort.IsConnected) return result;
             foreach (NodePort node in connectionsExit)
             {
                 if(node.node is Answer)

@@ -22,7 +22,8 @@ namespace BigOS.Localization.DialogueSystem
         public GatheringType _gatheringType;
 
         /// <summary>
-        /// One entry per line, and only the first six characters of each line are read.
+        /// One entry per line, and only the first six characters of each line are read; shorter
+        /// lines, blank ones among them, are skipped.
         /// </summary>
         [HideInInspector]
         public string signatures;
@@ -34,7 +35,7 @@ namespace BigOS.Localization.DialogueSystem
             List<DialogueEntry> result = new List<DialogueEntry>();
             foreach (string ns in signatures.Split('\n'))
             {
-                // An empty line, including a trailing newline, fails the six-character read.
+                if (ns.Length < 6) continue;
                 result.Add(GetDialogueEntryFromDirtySignature(ns, lang, dc));
             }
             return result;
@@ -56,6 +57,7 @@ namespace BigOS.Localization.DialogueSystem
             List<DialogueSummaryIDNode> result = new List<DialogueSummaryIDNode>();
             foreach (string ns in signatures.Split('\n'))
             {
+                if (ns.Length < 6) continue;
                 string validSignature = new string(new char[] { ns[0], ns[1], ns[2], ns[3], ns[4], ns[5] });
                 uint id = IDHelper.ToUint(validSignature);
                 result.Add(dc.GetDialogueIDNode(id));

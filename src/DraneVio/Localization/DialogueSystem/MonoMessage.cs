@@ -22,7 +22,7 @@ namespace BigOS.Localization.DialogueSystem {
         [HideInInspector]
         public static List<string> emoteList = new List<string>() { "test1", "test2", "test3" };
         [HideInInspector]
-        public static List<string> directionList = new List<string>() { "test1", "test2", "test3" };
+        public static List<string> directionList = new List<string>() { "NONE" };
 
         [HideInInspector]
         public static List<Color> colorList = new List<Color>();
@@ -234,9 +234,9 @@ namespace BigOS.Localization.DialogueSystem {
 
         public int GetQAHash()
         {
-            // Any zero emote or zero directions makes the hash 0, so those lines cannot be told
-            // apart.
-            return emote*content.GetHashCode()*directions;
+            // Emote and directions count from 1 here, so a zero index still leaves the content in
+            // the hash.
+            return (emote + 1)*content.GetHashCode()*(directions + 1);
         }
 
         public void AcceptSuggestion() {

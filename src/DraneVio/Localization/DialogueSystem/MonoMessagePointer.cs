@@ -17,8 +17,8 @@ namespace BigOS.Localization.DialogueSystem
         DialogueCore dialogueCore;
         public MonoMessage GetMonoMessage() {
             if (!dialogueCore) dialogueCore = GameObject.FindObjectOfType<DialogueCore>();
-            // Other lengths skip the lookup and give null.
-            if(signature.Length == 6)
+            // Other lengths, or a scene with no DialogueCore, skip the lookup and give null.
+            if(dialogueCore && signature.Length == 6)
             {
                 return dialogueCore.GetMonoMessage(signature);
             }
