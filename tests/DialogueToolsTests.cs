@@ -390,8 +390,10 @@ public class DialogueToolsTests : SceneTest
         Assert.Equal(53u, IDHelper.ToUint("qqqqww"));
         Assert.Equal(id, IDHelper.ToUint(IDHelper.ToSignature(id)));
         Assert.Equal(7, IDHelper.ToSignature(-5).Length);
-        var json = BraveNewJson.ToJson(new List<DialLocEntry> { new DialLocEntry { id = 53, content = "Say \"hi\"" }, new DialLocEntry { id = 54, content = "Bye" } });
-        Assert.Equal("{\"array\":[{\"ID\":\"qqqqww\",\"content\":\"Say *hi*\"},{\"ID\":\"qqqqwe\",\"content\":\"Bye\"}]}", json);
+        Assert.Equal(2147483648u, IDHelper.IntToUInt(1));
+        Assert.Equal(new[] { int.MinValue, -1, 0, 1, int.MaxValue }, new[] { int.MinValue, -1, 0, 1, int.MaxValue }.Select(p => IDHelper.UIntToInt(IDHelper.IntToUInt(p))));
+        var json = BraveNewJson.ToJson(new List<DialLocEntry> { new DialLocEntry { id = 53, content = "Say \"hi\"" }, new DialLocEntry { id = 54, content = "Bye\\\n\tnow" } });
+        Assert.Equal("{\"array\":[{\"ID\":\"qqqqww\",\"content\":\"Say *hi*\"},{\"ID\":\"qqqqwe\",\"content\":\"Bye\\\\\\n\\tnow\"}]}", json);
         var cloud = "[1]";
         BraveNewJson.FormatForCloud(ref cloud);
         Assert.Equal("{\"array\":[1]}", cloud);

@@ -99,6 +99,10 @@ public class RuntimeTests : SceneTest
         Assert.Equal("Welcome, Ada!", text.text);
         Assert.Equal("Welcome, {0}!", reporter.currentTextStash);
         Assert.Equal(13 * 14 * 0.5f, resizer.element.sizeDelta.x);
+        var negative = Label(0, 0);
+        negative.category = -1;
+        negative.gameObject.SetActive(true);
+        Assert.Equal("Play", negative.GetComponent<Text>().text);
 
         tree.sourceBranch.categories[1].currentEntries[0].humanTranslation = "Hi, {0}.";
         PlayFrames(3);

@@ -36,7 +36,7 @@ public class VocabularyToolsTests : SceneTest
     public void J9_ContinuationLinesJoinTheirEntryAndAnEmptyEntryStaysEmpty()
     {
         LoadCores();
-        tree.languageBranches[1].associatedTextAsset = new TextAsset("[Menu]\n\nIntro = First line\nsecond line\nEmpty =\nLast = end  \n\n[Messages]\n\nWelcome = Hi\n") { name = "Polish" };
+        tree.languageBranches[1].associatedTextAsset = new TextAsset("[Menu]\n\nIntro = First line\nsecond line\nEmpty =\nLast = end  \n\n[Messages]\n\nLoose text\nWelcome = Hi\n") { name = "Polish" };
 
         tree.LoadSingle(1);
 
@@ -44,7 +44,8 @@ public class VocabularyToolsTests : SceneTest
         Assert.Equal(new[] { "Intro", "Empty", "Last" }, entries.Select(p => p.name));
         Assert.Equal(new[] { "First line\nsecond line", "", "end" }, entries.Select(p => p.autoTranslation));
         Assert.Contains("entry empty: Empty =", logs);
-        Assert.Equal("Hi", tree.GetEntry(1, 1, 0));
+        Assert.Equal(new[] { ("", "Loose text"), ("Welcome", "Hi") }, tree.languageBranches[1].categories[1].currentEntries.Select(p => (p.name, p.autoTranslation)));
+        Assert.Equal("Hi", tree.GetEntry(1, 1, 1));
     }
 
     [Fact]
@@ -73,6 +74,8 @@ public class VocabularyToolsTests : SceneTest
 
         Assert.Equal(new[] { "English", "Polish" }, all.Select(p => p.language));
         Assert.Equal(new[] { "Play", "Ultra" }, all.Select(p => p.currentEntry.autoTranslation));
+        tree.languageBranches[0].categories.RemoveAt(1);
+        Assert.Equal(new[] { "Polish" }, tree.GetAllLanguagesOfEntryInCategory(1, 0).Select(p => p.language));
     }
 
     [Fact]

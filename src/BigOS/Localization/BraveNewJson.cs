@@ -2,6 +2,7 @@ namespace BigOS.Localization
 {
     using System.Collections.Generic;
     using Medicine;
+    using Newtonsoft.Json;
     using UnityEngine;
 
 #if UNITY_EDITOR
@@ -24,11 +25,11 @@ namespace BigOS.Localization
             {
                 if (lineNumber < entries.Count - 1)
                 {
-                    jsonString += "{\"" + idName + "\":\"" + IDHelper.ToSignature(entry.id) + "\",\"" + contentName + "\":\"" + entry.content.Replace('"', charToAvoidCollisionInJson) + "\"},";
+                    jsonString += "{\"" + idName + "\":\"" + IDHelper.ToSignature(entry.id) + "\",\"" + contentName + "\":" + JsonConvert.ToString(entry.content.Replace('"', charToAvoidCollisionInJson)) + "},";
                 }
                 else
                 {
-                    jsonString += "{\"" + idName + "\":\"" + IDHelper.ToSignature(entry.id) + "\",\"" + contentName + "\":\"" + entry.content.Replace('"', charToAvoidCollisionInJson) + "\"}";
+                    jsonString += "{\"" + idName + "\":\"" + IDHelper.ToSignature(entry.id) + "\",\"" + contentName + "\":" + JsonConvert.ToString(entry.content.Replace('"', charToAvoidCollisionInJson)) + "}";
                 }
                 lineNumber++;
             }

@@ -103,7 +103,7 @@ namespace BigOS.Localization
         public void PasteData()
         {
             string[] parsedLines = fixedLines.Split("\n");
-            for (int i = 0; i < parseLenght; i++)
+            for (int i = 0; i < parseLenght && i < parsedLines.Length; i++)
             {
                 if (i + startParse < translatedEntries.Count)
                 {
@@ -155,8 +155,8 @@ namespace BigOS.Localization
             int twoLettersOff = 0;
             int threeLettersOff = 0;
 
-            // If fixedLines has fewer lines than parseLenght, indexing parsedLines throws.
-            for (int i = 0; i < parseLenght; i++)
+            // If fixedLines has fewer lines than parseLenght, only the pasted lines are compared.
+            for (int i = 0; i < parseLenght && i < parsedLines.Length; i++)
             {
                 if (i + startParse < translatedEntries.Count)
                 {

@@ -32,11 +32,11 @@ namespace BigOS.Localization
         public static string ToSignature(int num)
         {
             int[] chars = new int[7];
-            // Negative input is moved up by Int32.MaxValue before encoding.
-            int reminder = num + (num < 0 ? Int32.MaxValue : 0); // we're always positive,
+            // Negative input is read as its unsigned value, past every positive one, before encoding.
+            long reminder = (uint)num; // we're always positive,
             for (var i = 0; i < 7; i++)
             {
-                chars[i] = reminder / POWERS7[i];
+                chars[i] = (int)(reminder / POWERS7[i]);
                 reminder %= POWERS7[i];
             }
 
@@ -86,11 +86,11 @@ namespace BigOS.Localization
 
         public static uint IntToUInt(int value)
         {
-            return Convert.ToUInt32(value + Int32.MaxValue);
+            return unchecked((uint)(value + Int32.MaxValue));
         }
         public static int UIntToInt(uint value)
         {
-            return Convert.ToInt32(value) - Int32.MaxValue;
+            return unchecked((int)value - Int32.MaxValue);
         }
     }
 }

@@ -92,6 +92,10 @@ namespace BigOS.Localization
             {
                 category = vocabularyCore.GetListOfGlobalCategories().Count - 1;
             }
+            if (category < 0)
+            {
+                category = 0;
+            }
         }
     }
 }

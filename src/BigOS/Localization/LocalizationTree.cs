@@ -100,7 +100,7 @@ namespace BigOS.Localization
 
         /// <summary>
         /// Pairs each language name with its entry at the same category and entry index. Branches
-        /// with no categories, or a null first category, are skipped.
+        /// with no categories, a null first category, or too few categories, are skipped.
         /// </summary>
         public List<CurrentEntryWrapper> GetAllLanguagesOfEntryInCategory(int categiryNr, int entryNr)
         {
@@ -120,7 +120,7 @@ namespace BigOS.Localization
 
                                     if (item == null) Debug.LogError(1);
                                     if (item.categories == null) Debug.LogError(2);
-                                    if (categiryNr >= item.categories.Count) Debug.LogError($"dddd {categiryNr} / {item.categories.Count} name {(item).name}");
+                                    if (categiryNr >= item.categories.Count) { Debug.LogError($"dddd {categiryNr} / {item.categories.Count} name {(item).name}"); continue; }
                                     if (item.categories[categiryNr].currentEntries == null) Debug.LogError($"dddd-- {categiryNr}");
                                     // A branch too short for entryNr falls back to its entry 0;
                                     // the branches that follow still read entryNr.

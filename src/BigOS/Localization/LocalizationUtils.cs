@@ -49,12 +49,12 @@ namespace BigOS.Localization
         }
 
         /// <summary>
-        /// Expects exactly one '='. Anything after a second '=' is dropped, and a line with none
+        /// Expects at least one '='; the text is everything after the first, and a line with none
         /// fails at index 1.
         /// </summary>
         public CurrentEntry(string locString)
         {
-            var splittedString = locString.Split('=');
+            var splittedString = locString.Split('=', 2);
 
             if (splittedString.Length != 2)
             {
@@ -223,6 +223,7 @@ namespace BigOS.Localization
             if (!testString.Contains(searchedChar))
             {
                 Debug.LogError("\"" + testString + "\"" + "does not contain " + searchedChar.ToString());
+                return "";
             }
 
             return testString.Substring(0, testString.IndexOf(searchedChar));
