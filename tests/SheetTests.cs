@@ -83,6 +83,7 @@ public class SheetTests : SceneTest
 
         tree.CreateSpreadsheet();
         tree.UpdateLanguages();
+        tree.sourceBranch.categories[1].currentEntries[1].autoTranslation = null;
         tree.Export();
         Edit("Vocabulary", "Polish", row => (string)row["Name"] == "Play" ? "Zagraj" : null);
         Edit("Vocabulary", "Source", row => (string)row["Name"] == "Quit" ? "Disabled for translation" : null);

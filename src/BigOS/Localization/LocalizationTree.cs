@@ -349,11 +349,12 @@ namespace BigOS.Localization
                         continue;
                     }
 
-                    // Counts words by single spaces, so "Hello  world" counts as 3.
-                    var word = entry.autoTranslation.Split(' ');
+                    // Counts words by single spaces, so "Hello  world" counts as 3. A null text counts
+                    // as empty, as in GetEntry.
+                    var word = (entry.autoTranslation ?? "").Split(' ');
 
                     exportedWords += word.Length;
-                    exportedCharacters += entry.autoTranslation.Length;
+                    exportedCharacters += (entry.autoTranslation ?? "").Length;
 
                     var current = new LocalizationCloudEntry();
                     current.Category = cat;
