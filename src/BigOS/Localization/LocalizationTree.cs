@@ -351,10 +351,11 @@ namespace BigOS.Localization
 
                     // Counts words by single spaces, so "Hello  world" counts as 3. A null text counts
                     // as empty, as in GetEntry.
-                    var word = (entry.autoTranslation ?? "").Split(' ');
+                    var sourceText = entry.autoTranslation ?? "";
+                    var word = sourceText.Split(' ');
 
                     exportedWords += word.Length;
-                    exportedCharacters += (entry.autoTranslation ?? "").Length;
+                    exportedCharacters += sourceText.Length;
 
                     var current = new LocalizationCloudEntry();
                     current.Category = cat;

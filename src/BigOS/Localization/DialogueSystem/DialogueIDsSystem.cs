@@ -729,13 +729,11 @@ namespace BigOS.Localization.DialogueSystem
 
 
             List<string> alert = new List<string>();
-            Dictionary<uint, DialLocEntry> correctIDsDictionary = new Dictionary<uint, DialLocEntry>();
 
-            // Every entry is kept under its own id. A content of exactly 6 characters is read as
+            // Every entry stays under its own id. A content of exactly 6 characters is read as
             // a signature and decoded to an id.
             foreach (var rt in IDsDictionary)
             {
-                correctIDsDictionary.Add(rt.Key, rt.Value);
                 if (rt.Value.content.Length == 6)
                 {
 
@@ -751,9 +749,6 @@ namespace BigOS.Localization.DialogueSystem
                     }
                 }
             }
-
-            // Replaces the registry with the checked dictionary, which holds every id in use.
-            IDsDictionary = correctIDsDictionary;
 
             if (debug)
             {
